@@ -322,7 +322,7 @@ public class Alpaka : MonoBehaviour
 	{
 	}
 
-	public void ChangeTarget(bool force)
+	public void ChangeTarget(bool force = false)
 	{
 		this.SetState(Alpaka.STATE.STAY);
 		if (this.running)

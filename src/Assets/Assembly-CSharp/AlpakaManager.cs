@@ -226,7 +226,7 @@ public class AlpakaManager : MonoBehaviour {
             alpaka_angel[index].gameObject.SetActive(false);
         }
     }
-    public void HumanStart(bool first){
+    public void HumanStart(bool first = false){
         for(int index=0;index < human.Length;++index){
             string t = string.Empty;
             human[index].gameObject.SetActive(true);

@@ -1,0 +1,84 @@
+// The host's part of Unity for a player at a terminal: builds the scene, runs frames in real time
+// (so the game's DateTime timers agree) and reads one command a line from standard input:
+//   tap NAME [N]   taps the Nth (from 0) active object of that name where it shows on screen
+//   wait SECONDS   runs frames for that long
+//   key escape     presses the back key for a frame
+//   look           prints what the screen shows
+// It ends at the end of input or when the game quits. DATA_DIR holds prefs.txt and the screenshot.
+using System;
+using System.Diagnostics;
+using System.IO;
+using UnityEngine;
+
+public static class Program
+{
+	static Stopwatch clock = new Stopwatch();
+	static long frames;
+
+	public static int Main(string[] args)
+	{
+		if(args.Length < 1)
+		{
+			Console.Error.WriteLine("usage: dotnet run --project example -- DATA_DIR");
+			return 2;
+		}
+		Directory.CreateDirectory(args[0]);
+		Application.persistentDataPath = Path.GetFullPath(args[0]);
+		Scene.Build();
+		clock.Start();
+		Frame();
+
+		string line;
+		while(!Host.quit && (line = Console.ReadLine()) != null)
+		{
+			string[] word = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			clock.Restart();
+			frames = 0;
+			if(word.Length == 0 || word[0].StartsWith("#"))
+			{
+				continue;
+			}
+			else if(word[0] == "tap" && word.Length >= 2)
+			{
+				if(!Scene.Tap(word[1], word.Length > 2 ? int.Parse(word[2]) : 0))
+				{
+					Console.WriteLine("no active " + word[1]);
+				}
+			}
+			else if(word[0] == "wait" && word.Length == 2)
+			{
+				long count = (long)(double.Parse(word[1], System.Globalization.CultureInfo.InvariantCulture) / Time.deltaTime);
+				for(long i = 0; i < count && !Host.quit; i++)
+				{
+					Frame();
+				}
+			}
+			else if(word[0] == "key" && word.Length == 2 && word[1] == "escape")
+			{
+				Input.SetKeyUp(KeyCode.Escape);
+				Frame();
+			}
+			else if(word[0] == "look")
+			{
+				Console.Write(Scene.Look());
+			}
+			else
+			{
+				Console.WriteLine("commands: tap NAME [N] | wait SECONDS | key escape | look");
+			}
+		}
+		return 0;
+	}
+
+	// one frame, no faster than real time
+	static void Frame()
+	{
+		Host.Frame();
+		frames++;
+		long ahead = (long)(frames * Time.deltaTime * 1000) - clock.ElapsedMilliseconds;
+		if(ahead > 0)
+		{
+			System.Threading.Thread.Sleep((int)ahead);
+		}
+	}
+}
