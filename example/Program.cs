@@ -5,6 +5,7 @@
 //   key escape     presses the back key for a frame
 //   look           prints what the screen shows
 // It ends at the end of input or when the game quits. DATA_DIR holds prefs.txt and the screenshot.
+// An optional WIDTHxHEIGHT sets the screen size; ALPACA_EEA=1 in the environment plays a player in the EEA.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -19,11 +20,18 @@ public static class Program
 	{
 		if(args.Length < 1)
 		{
-			Console.Error.WriteLine("usage: dotnet run --project example -- DATA_DIR");
+			Console.Error.WriteLine("usage: dotnet run --project example -- DATA_DIR [WIDTHxHEIGHT]");
 			return 2;
 		}
 		Directory.CreateDirectory(args[0]);
 		Application.persistentDataPath = Path.GetFullPath(args[0]);
+		if(args.Length > 1)
+		{
+			string[] size = args[1].Split('x');
+			Screen.width = int.Parse(size[0]);
+			Screen.height = int.Parse(size[1]);
+		}
+		WebMediator.eea = Environment.GetEnvironmentVariable("ALPACA_EEA") == "1";
 		Scene.Build();
 		clock.Start();
 		Frame();

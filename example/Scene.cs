@@ -8,6 +8,7 @@ public static class Scene
 {
 	const int LAYER_UI = 5;
 	const int LAYER_COIN = 8;
+	const float UI_Z = 10;	// the UI in front of its camera
 
 	public static GameMain Build()
 	{
@@ -22,9 +23,9 @@ public static class Scene
 		string[] icons = { "icon_retry", "icon_volume", "icon_status", "icon_tweet", "icon_review", "icon_giraffe", "icon_album" };
 		for(int i = 0; i < icons.Length; i++)
 		{
-			Button(icons[i], camera_ui.transform, -3.3f + i * 1.1f, 5.6f);
+			Button(icons[i], camera_ui.transform, -3.3f + i * 1.1f, 5.6f, UI_Z);
 		}
-		Button("icon_video", camera_ui.transform, 3.2f, -5.6f).gameObject.SetActive(false);
+		Button("icon_video", camera_ui.transform, 3.2f, -5.6f, UI_Z).gameObject.SetActive(false);
 		GaugeObject("gauge_exp", Gauge.eTYPE.EXP, camera_ui.transform, 0, 4.5f);
 
 		GameObject main_camera = Obj("Main Camera", null, 0, 0, -10);
@@ -44,7 +45,8 @@ public static class Scene
 		am.area_top_r = Obj("area_top_r", am_object.transform, 3.5f, 2.5f).transform;
 		am.area_bottom = Obj("area_bottom", am_object.transform, 0, -4.5f).transform;
 
-		AlpakaMain main = AlpakaObject<AlpakaMain>("alpaka_main", Alpaka.eTYPE.MAIN, am_object.transform, 0, -1, am);
+		// the main alpaka's touch target is on itself, so that its layer turns it on and off
+		AlpakaMain main = AlpakaObject<AlpakaMain>("alpaka_main", Alpaka.eTYPE.MAIN, am_object.transform, 0, -1, am, false);
 		main.main = true;
 		main.back = back;
 		Sprite("se", main.transform, 0, 0);
@@ -86,11 +88,11 @@ public static class Scene
 		}
 
 		GameObject bgm = Obj("bgm", world.transform, 0, 0);
-		Audio(bgm, "bgm");
+		Audio(bgm, "bgm").loop = true;
 
 		GameObject ending_object = Obj("Ending", world.transform, 0, 0);
 		Ending ending = ending_object.AddComponent<Ending>();
-		Audio(ending_object, "bgm_ending");
+		Audio(ending_object, "bgm_ending").loop = true;
 		Sprite("sprite", ending_object.transform, 0, 0);
 		ending.alpaka = main;
 		ending.am = am;
@@ -202,7 +204,7 @@ public static class Scene
 
 	static void AddPrefabs()
 	{
-		GameObject prompt = Obj("Prompt", null, 0, 0, -3, LAYER_UI);
+		GameObject prompt = Obj("Prompt", null, 0, 0, UI_Z - 3, LAYER_UI);
 		prompt.AddComponent<SpriteRenderer>();
 		prompt.AddComponent<Prompt>();
 		Button("yes", prompt.transform, -1.2f, -1);
@@ -214,7 +216,7 @@ public static class Scene
 		Resources.Add("prefab/gauge_power", GaugeObject("gauge_power", Gauge.eTYPE.POWER, null, 0, 3.8f));
 		Resources.Add("prefab/gauge_god", GaugeObject("gauge_god", Gauge.eTYPE.GOD, null, 0, 3.1f));
 
-		GameObject book = Obj("Book", null, 0, 0, -2, LAYER_UI);
+		GameObject book = Obj("Book", null, 0, 0, UI_Z - 2, LAYER_UI);
 		book.AddComponent<Book>();
 		Sprite("view", book.transform, 0, 0.5f);
 		Text("num", Sprite("turn", book.transform, -2.5f, 4.5f).transform, 0, 0);
@@ -244,7 +246,7 @@ public static class Scene
 		Button("b_next", book.transform, 2, -4.4f);
 		Resources.Add("prefab/Book", book);
 
-		GameObject album = Obj("Album", null, 0, 0, -2, LAYER_UI);
+		GameObject album = Obj("Album", null, 0, 0, UI_Z - 2, LAYER_UI);
 		album.AddComponent<Album>();
 		for(int i = 0; i < Data.ITEM_ALBUM_MAX; i++)
 		{
@@ -290,10 +292,11 @@ public static class Scene
 		Resources.Add("prefab/" + name, set);
 	}
 
-	static T AlpakaObject<T>(string name, Alpaka.eTYPE type, Transform parent, float x, float y, AlpakaManager am) where T : Alpaka
+	static T AlpakaObject<T>(string name, Alpaka.eTYPE type, Transform parent, float x, float y, AlpakaManager am, bool touch_on_sprite = true) where T : Alpaka
 	{
 		GameObject go = Obj(name, parent, x, y);
-		Sprite("sprite", go.transform, 0, 0).gameObject.AddComponent<BoxCollider2D>();
+		GameObject sprite = Sprite("sprite", go.transform, 0, 0).gameObject;
+		(touch_on_sprite ? sprite : go).AddComponent<BoxCollider2D>();
 		T alpaka = go.AddComponent<T>();
 		alpaka.type = type;
 		alpaka.am = am;
@@ -302,7 +305,7 @@ public static class Scene
 
 	static GameObject GaugeObject(string name, Gauge.eTYPE type, Transform parent, float x, float y)
 	{
-		GameObject go = Obj(name, parent, x, y, 0, LAYER_UI);
+		GameObject go = Obj(name, parent, x, y, UI_Z, LAYER_UI);
 		go.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("img/" + name);
 		go.AddComponent<Animation>();
 		go.AddComponent<Gauge>().type = type;
@@ -327,9 +330,9 @@ public static class Scene
 		return Obj(name, parent, x, y, z, parent == null ? 0 : parent.gameObject.layer).AddComponent<SpriteRenderer>();
 	}
 
-	static SpriteRenderer Button(string name, Transform parent, float x, float y)
+	static SpriteRenderer Button(string name, Transform parent, float x, float y, float z = 0)
 	{
-		SpriteRenderer sr = Sprite(name, parent, x, y);
+		SpriteRenderer sr = Sprite(name, parent, x, y, z);
 		sr.sprite = Resources.Load<Sprite>("img/" + name);
 		sr.gameObject.layer = LAYER_UI;
 		sr.gameObject.AddComponent<BoxCollider2D>();
@@ -343,15 +346,18 @@ public static class Scene
 		return go.AddComponent<TextMesh>();
 	}
 
-	static void Audio(GameObject go, string clip)
+	static AudioSource Audio(GameObject go, string clip)
 	{
-		go.AddComponent<AudioSource>().clip = Clip(clip);
+		AudioSource audio = go.AddComponent<AudioSource>();
+		audio.clip = Clip(clip);
+		return audio;
 	}
 
 	static AudioClip Clip(string name)
 	{
 		AudioClip clip = new AudioClip();
 		clip.name = name;
+		clip.length = 1;
 		return clip;
 	}
 }

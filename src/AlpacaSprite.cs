@@ -89,7 +89,12 @@ public class AlpacaSprite
 	{
 		this.alpaka = alpaka;
 		this.sprite = alpaka.transform.Find("sprite").GetComponent<SpriteRenderer>();
+		// タッチ判定は "sprite" に、無ければ本体に (メインは本体: レイヤーで判定を切り替える)
 		this.collider = this.sprite.GetComponent<BoxCollider2D>();
+		if (this.collider == null)
+		{
+			this.collider = alpaka.GetComponent<BoxCollider2D>();
+		}
 		this.se = FindRenderer(alpaka.transform, "se");
 		this.speech = FindRenderer(alpaka.transform, "speech");
 		this.parts = FindRenderer(alpaka.transform, "parts");

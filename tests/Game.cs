@@ -22,8 +22,7 @@ public static class Game
 		{
 			text += prefs[i] + "\t" + (prefs[i + 1] is int ? "int" : "string") + "\t" + prefs[i + 1] + "\n";
 		}
-		dir = Path.Combine(Path.GetTempPath(), "alpaca-test-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
+		dir = NewDir();
 		File.WriteAllText(Path.Combine(dir, "prefs.txt"), text);
 		return dir;
 	}
@@ -33,9 +32,18 @@ public static class Game
 		return StartIn(Save(prefs));
 	}
 
+	public static string NewDir()
+	{
+		string new_dir = Path.Combine(Path.GetTempPath(), "alpaca-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(new_dir);
+		return new_dir;
+	}
+
 	public static GameMain StartIn(string data_dir)
 	{
 		Host.Reset();
+		AlpakaMain.last_chaos_count = 0;	// the game's statics, as a new process has them
+		AlpakaMain.chaos_list.Clear();
 		UnityEngine.Random.InitState(1);
 		dir = data_dir;
 		Application.persistentDataPath = dir;

@@ -201,25 +201,32 @@ namespace UnityEngine
 		}
 	}
 
-	// Named through Object.name; no sound data here.
+	// Named through Object.name; no sound data here, only its length in seconds (set by the host).
 	public class AudioClip : Object
 	{
+		public float length { get; set; }
 	}
 
+	// Plays a clip for its length (or until stopped, when it loops).
 	public class AudioSource : Behaviour
 	{
+		double started;
+		bool playing;
+
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
-		public bool isPlaying { get; private set; }
+		public bool loop { get; set; }
+		public bool isPlaying => playing && (loop || clip == null || Time.now < started + clip.length);
 
 		public void Play()
 		{
-			isPlaying = true;
+			playing = true;
+			started = Time.now;
 		}
 
 		public void Stop()
 		{
-			isPlaying = false;
+			playing = false;
 		}
 	}
 
