@@ -44,6 +44,8 @@ public static class Game
 		Host.Reset();
 		AlpakaMain.last_chaos_count = 0;	// the game's statics, as a new process has them
 		AlpakaMain.chaos_list.Clear();
+		Data.item_pos = 0;
+		Data.EXP_MAX = 0;
 		UnityEngine.Random.InitState(1);
 		dir = data_dir;
 		Application.persistentDataPath = dir;

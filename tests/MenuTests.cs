@@ -29,7 +29,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void BookOpensOnTheCurrentPageAndTurnsWithinReachedPages()
+	public void J13_BookOpensOnTheCurrentPageAndTurnsWithinReachedPages()
 	{
 		GameMain main = Game.Start(".ALPAKA_LEVEL", 3, ".ALPAKA_EXP", 10);
 		Game.Tap("icon_status");
@@ -74,7 +74,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void BookLanguageIsSavedAndUsedEverywhere()
+	public void J14_BookLanguageIsSavedAndUsedEverywhere()
 	{
 		Game.Start(".ALPAKA_LEVEL", 10);
 		Game.Tap("icon_status");
@@ -89,7 +89,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void BookLinksOpenTheInfoPageAndTheConsentFormInTheEEA()
+	public void J15_BookLinksOpenTheInfoPageAndTheConsentFormInTheEEA()
 	{
 		Game.Start();
 		Game.Tap("icon_status");
@@ -115,7 +115,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void AlbumListsItemsShowsAnUnlockedOneAndCloses()
+	public void J16_AlbumListsItemsShowsAnUnlockedOneAndCloses()
 	{
 		GameMain main = Game.Start(With(ALL_ENDINGS, ".ALPAKA_LEVEL", 2, ".COIN_COUNT", 4, ".COIN_TOTAL_COUNT", 14));
 		Game.Tap("icon_album");
@@ -141,7 +141,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void CoinIsCountedAndUnlocksTheNextItem()
+	public void J17_CoinIsCountedAndUnlocksTheNextItem()
 	{
 		Game.Start(With(ALL_ENDINGS, ".COIN_COUNT", 9, ".COIN_TOTAL_COUNT", 19, ".COIN_CHARGE_TIME", "1", ".COIN_CHARGE_LIMIT", "0"));
 		Game.Run(0.1f);
@@ -156,7 +156,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void VolumeIconTurnsSoundsOffAndOn()
+	public void J18_VolumeIconTurnsSoundsOffAndOn()
 	{
 		GameMain main = Game.Start(".ALPAKA_LEVEL", 1, ".FOOD_CHARGE_TIME_0", "1", ".FOOD_CHARGE_LIMIT_0", "0");
 		Game.Run(0.5f);
@@ -179,7 +179,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void ShareSavesAScreenshotAndOpensTheChooserInTheLanguage()
+	public void J19_ShareSavesAScreenshotAndOpensTheChooserInTheLanguage()
 	{
 		Game.Start(".LANG", "_es");
 		Game.Tap("icon_tweet");
@@ -190,7 +190,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void ReviewPromptLinksClosesAndIsRefusedForGood()
+	public void J20_ReviewPromptLinksClosesAndIsRefusedForGood()
 	{
 		CultureInfo culture = CultureInfo.CurrentUICulture;
 		CultureInfo.CurrentUICulture = new CultureInfo("es-ES");
@@ -220,7 +220,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void VideoRewardBringsEveryChargingFoodBack()
+	public void J21_VideoRewardBringsEveryChargingFoodBack()
 	{
 		Game.Start(".ALPAKA_LEVEL", 2);
 		Assert.True(Game.RunUntil(() => Scene.Find("icon_video") != null, 2));
@@ -239,7 +239,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void BackKeyQuitsTheGame()
+	public void J22_BackKeyQuitsTheGame()
 	{
 		Game.Start();
 		Input.SetKeyUp(KeyCode.Escape);
@@ -249,7 +249,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void NarrowScreenIsFittedAndAlpacasAreDrawnByY()
+	public void J23_NarrowScreenIsFittedAndAlpacasAreDrawnByY()
 	{
 		GameMain main = Game.Start(".ALPAKA_LEVEL", 1, ".FOOD_CHARGE_TIME_0", "1", ".FOOD_CHARGE_LIMIT_0", "0", ".FOOD_CHARGE_TIME_7", "1", ".FOOD_CHARGE_LIMIT_7", "0");
 		Screen.width = 480;

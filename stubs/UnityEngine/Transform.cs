@@ -93,13 +93,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public int childCount => children.Count;
-
-		public Transform GetChild(int index)
-		{
-			return children[index];
-		}
-
 		public IEnumerator GetEnumerator()
 		{
 			return children.ToArray().GetEnumerator();
