@@ -15,7 +15,6 @@ namespace UnityEngine
 			this.y = y;
 		}
 
-		public static Vector2 zero => new Vector2(0f, 0f);
 		public static Vector2 one => new Vector2(1f, 1f);
 
 		public static float Distance(Vector2 a, Vector2 b)

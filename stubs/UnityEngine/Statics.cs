@@ -273,12 +273,6 @@ namespace UnityEngine
 			}
 			return hits.ToArray();
 		}
-
-		public static Collider2D OverlapPoint(Vector2 point, int layerMask)
-		{
-			Collider2D[] hits = OverlapPointAll(point, layerMask);
-			return hits.Length > 0 ? hits[0] : null;
-		}
 	}
 
 	// Set by the host.
