@@ -219,6 +219,16 @@ public class GameplayTests
 		Game.Run(0.5f);
 	}
 
+	// downs a food, taps it: the last choice's prompt; yes: the last evolution to that level
+	static void ChooseLast(string name, int n, Alpaka food, Prompt.eTYPE type, int level)
+	{
+		Attack(name, n, food);
+		Game.Tap(name, n);
+		Assert.Equal(type, ShownPrompt().type);
+		Game.Tap("yes");
+		Assert.True(Game.RunUntil(() => Data.level == level, 15));
+	}
+
 	[Fact]
 	public void J10_the_final_choice_asks_then_evolves_to_the_last_alpaca()
 	{
@@ -233,11 +243,7 @@ public class GameplayTests
 		Assert.Equal(1, Data.last_god);
 
 		StartGoddessDown(FOOD_0_OUT, "1", ".FOOD_CHARGE_LIMIT_0", "0");
-		Attack("alpaka", 0, Game.Am.foods[0]);
-		Game.Tap("alpaka", 0);
-		Assert.Equal(Prompt.eTYPE.LAST_ALPACA, ShownPrompt().type);
-		Game.Tap("yes");
-		Assert.True(Game.RunUntil(() => Data.level == Data.LAST_ALPAKA, 10));
+		ChooseLast("alpaka", 0, Game.Am.foods[0], Prompt.eTYPE.LAST_ALPACA, Data.LAST_ALPAKA);
 		Assert.Equal(1, Data.last_alpaka);
 	}
 
@@ -248,12 +254,7 @@ public class GameplayTests
 		// the humans come on the real clock, within a minute
 		Assert.True(Game.RunUntil(() => Game.Am.human[0].running || Game.Am.human[1].running || Game.Am.human[2].running, 1e6f));
 		int id = Game.Am.human[0].running ? 0 : Game.Am.human[1].running ? 1 : 2;
-		AlpakaHuman human = Game.Am.human[id];
-		Attack("human", id, human);
-		Game.Tap("human", id);
-		Assert.Equal(Prompt.eTYPE.LAST_CHAOS, ShownPrompt().type);
-		Game.Tap("yes");
-		Assert.True(Game.RunUntil(() => Data.level == Data.LAST_CHAOS, 15));
+		ChooseLast("human", id, Game.Am.human[id], Prompt.eTYPE.LAST_CHAOS, Data.LAST_CHAOS);
 		Assert.Equal(1, Data.last_chaos);
 	}
 
