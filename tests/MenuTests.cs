@@ -69,8 +69,8 @@ public class MenuTests
 		Assert.Contains("Book(Clone)/rare_mark", look);
 		Assert.Contains("Book(Clone)/alpaca  alpaca_rare_1/STAY_1 alpha=0.3", look);
 		Assert.Contains("Book(Clone)/level  \"-\"", look);
-		Game.Tap("b_change");		// back to the page the book opened on
-		Assert.Contains("Book(Clone)/level  \"13\"", Look());
+		Game.Tap("b_change");		// back to the page viewed
+		Assert.Contains("Book(Clone)/level  \"11\"", Look());
 	}
 
 	[Fact]

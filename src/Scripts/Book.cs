@@ -221,6 +221,7 @@ public class Book : MonoBehaviour
                         }
                         else
                         {
+                            this.page_prev = this.page;
                             this.page = 0;
                         }
                         first_to_click = false;
