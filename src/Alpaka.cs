@@ -293,7 +293,7 @@ public class Alpaka : MonoBehaviour
 				if (this.stay_count / bo % 2 == 0)
 				{
 					this.alpaca_sprite.SetSprite(AlpacaSprite.eSPRITE.STAY_1);
-					this.alpaca_sprite.SetScale(this.level, AlpacaSprite.eSPRITE.STAY_2, -1);
+					this.alpaca_sprite.SetScale(this.level, AlpacaSprite.eSPRITE.STAY_1, -1);
 				}
 				else
 				{

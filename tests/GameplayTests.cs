@@ -167,6 +167,15 @@ public class GameplayTests
 		Assert.True(Game.RunUntil(() => Data.exp == Data.GOD_EXP, 5));
 		Assert.True(Game.RunUntil(() => Game.Am.god_state[0] == AlpakaManager.FOOD_STATE.CHARGE, 5));
 		Assert.False(Game.Am.alpaka_god[0].running);
+
+		// a god coming back leaves a downed food's count to its restore as it was
+		Game.Start(".ALPAKA_LEVEL", 8, FOOD_0_OUT, "1", ".FOOD_CHARGE_LIMIT_0", "0", ".GOD_CHARGE_TIME_0", System.DateTime.Now.Ticks.ToString(), ".GOD_CHARGE_LIMIT_0", "600000000");
+		Game.Run(0.5f);
+		Attack("alpaka", 0, Game.Am.foods[0]);
+		Game.Run(12);
+		Game.Am.FullAlpaca();		// the video reward: the charging god's time is up
+		Assert.True(Game.RunUntil(() => Game.Am.alpaka_god[0].running, 1));
+		Assert.True(Game.RunUntil(() => Game.Am.food_state[0] == AlpakaManager.FOOD_STATE.ENABLE, 5));
 	}
 
 	[Fact]

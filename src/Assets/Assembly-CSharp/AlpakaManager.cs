@@ -24,6 +24,7 @@ public class AlpakaManager : MonoBehaviour {
     public FOOD_STATE[]god_state = new FOOD_STATE[2];
     public long[]god_time = new long[2];
     public long[]god_limit = new long[2];
+    public int[] god_down_count = new int[2];
     public AlpakaGod[]alpaka_god = new AlpakaGod[2];
     public FOOD_STATE[]angel_state = new FOOD_STATE[2 + 4];
     public long[]angel_time = new long[2 + 4];
@@ -43,7 +44,7 @@ public class AlpakaManager : MonoBehaviour {
             {
                 area_top_l.position=new Vector3(area_top_l.position.x-30,area_top_l.position.y+30,area_top_l.position.z);
                 area_top_r.position=new Vector3(area_top_r.position.x+30,area_top_r.position.y+30,area_top_r.position.z);
-                area_bottom.position=new Vector3(area_top_l.position.x,area_bottom.position.y-30,area_bottom.position.z);           
+                area_bottom.position=new Vector3(area_bottom.position.x,area_bottom.position.y-30,area_bottom.position.z);           
             }
     }
     public void Run(){
@@ -151,7 +152,7 @@ public class AlpakaManager : MonoBehaviour {
                     if (god_state[index] == FOOD_STATE.CHARGE) {
                         if(System.DateTime.Now.Ticks >= god_time[index]+god_limit[index]){
                             god_state[index]=FOOD_STATE.ENABLE;
-                            down_count[index]=0;
+                            god_down_count[index]=0;
                             alpaka_god[index].Run ();
                             break;
                         }
