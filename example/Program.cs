@@ -8,6 +8,7 @@
 // An optional WIDTHxHEIGHT sets the screen size; ALPACA_EEA=1 in the environment plays a player in the EEA.
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -40,22 +41,24 @@ public static class Program
 		while(!Host.quit && (line = Console.ReadLine()) != null)
 		{
 			string[] word = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			int n = 0;
+			double seconds = 0;
 			clock.Restart();
 			frames = 0;
 			if(word.Length == 0 || word[0].StartsWith("#"))
 			{
 				continue;
 			}
-			else if(word[0] == "tap" && word.Length >= 2)
+			else if(word[0] == "tap" && word.Length >= 2 && (word.Length == 2 || int.TryParse(word[2], out n)))
 			{
-				if(!Scene.Tap(word[1], word.Length > 2 ? int.Parse(word[2]) : 0))
+				if(!Scene.Tap(word[1], n))
 				{
 					Console.WriteLine("no active " + word[1]);
 				}
 			}
-			else if(word[0] == "wait" && word.Length == 2)
+			else if(word[0] == "wait" && word.Length == 2 && double.TryParse(word[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out seconds))
 			{
-				long count = (long)(double.Parse(word[1], System.Globalization.CultureInfo.InvariantCulture) / Time.deltaTime);
+				long count = (long)(seconds / Time.deltaTime);
 				for(long i = 0; i < count && !Host.quit; i++)
 				{
 					Frame();

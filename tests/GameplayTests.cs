@@ -325,7 +325,9 @@ public class GameplayTests
 		Assert.Null(ShownPrompt());
 
 		string dir = Game.Save(".ALPAKA_LEVEL", 11, ".ALPAKA_EXP", 0, ".LAST_GOD", 1);
-		string output = Game.Play(dir, "wait 0.5\ntap icon_retry\nwait 0.5\ntap yes\nwait 2\n");
+		// a mistyped number is answered with the commands, and the game goes on
+		string output = Game.Play(dir, "wait 0.5\ntap icon_retry x\nwait soon\ntap icon_retry\nwait 0.5\ntap yes\nwait 2\n");
+		Assert.Equal(2, output.Split("commands: tap NAME").Length - 1);
 		Assert.Contains("Application.Quit", output);
 		string prefs = File.ReadAllText(Path.Combine(dir, "prefs.txt"));
 		Assert.Contains(".GAME_TURN\tint\t1", prefs);
