@@ -182,8 +182,8 @@ public class Alpaka : MonoBehaviour
 			return;
 		}
 		this.GetWalkTexture(base.transform);
-		Vector2 vector = Vector2.MoveTowards(base.transform.position, this.target, (float)Alpaka.WALK_SPEED[this.level] * Time.deltaTime * 0.5f);
-		base.transform.position = new Vector3(vector.x, vector.y, base.transform.position.z);
+		Vector2 tmp = Vector2.MoveTowards(base.transform.position, this.target, (float)Alpaka.WALK_SPEED[this.level] * Time.deltaTime * 0.5f);
+		base.transform.position = new Vector3(tmp.x, tmp.y, base.transform.position.z);
 		if (0.5f > Vector2.Distance(base.transform.position, this.target))
 		{
 			this.ChangeTarget(false);
@@ -193,8 +193,8 @@ public class Alpaka : MonoBehaviour
 
 	public virtual void OnDamage()
 	{
-		Vector2 vector = Vector2.MoveTowards(base.transform.position, this.target, 2f * Time.deltaTime * 0.5f);
-		base.transform.position = new Vector3(vector.x, vector.y, base.transform.position.z);
+		Vector2 tmp = Vector2.MoveTowards(base.transform.position, this.target, 2f * Time.deltaTime * 0.5f);
+		base.transform.position = new Vector3(tmp.x, tmp.y, base.transform.position.z);
 		if (1f > Vector2.Distance(base.transform.position, this.target))
 		{
 			if (this.state != Alpaka.STATE.DOWN)
@@ -233,16 +233,16 @@ public class Alpaka : MonoBehaviour
 	public virtual void GetWalkTexture(Transform t)
 	{
 		this.walk_count++;
-		int num = 5;
+		int interval = 5;
 		if (this.level == 6)
 		{
-			num = 3;
+			interval = 3;
 		}
 		if (this.level == 12)
 		{
-			num = 20;
+			interval = 20;
 		}
-		if (this.walk_count / num % 2 == 0)
+		if (this.walk_count / interval % 2 == 0)
 		{
 			if (this.food_id == -1)
 			{
@@ -283,14 +283,14 @@ public class Alpaka : MonoBehaviour
 		}
 	}
 
-	public virtual void GetStayTexture(Transform t, int bo)
+	public virtual void GetStayTexture(Transform t, int interval)
 	{
 		this.stay_count++;
 		if (this.alpaca_sprite.IsValidAction(AlpacaSprite.eSPRITE.STAY_2))
 		{
 			if (this.stay_count < 50 || (this.level == 7 && this.stay_count < 30))
 			{
-				if (this.stay_count / bo % 2 == 0)
+				if (this.stay_count / interval % 2 == 0)
 				{
 					this.alpaca_sprite.SetSprite(AlpacaSprite.eSPRITE.STAY_1);
 					this.alpaca_sprite.SetScale(this.level, AlpacaSprite.eSPRITE.STAY_1, -1);
@@ -385,13 +385,13 @@ public class Alpaka : MonoBehaviour
 			{
 				if (this.alpaca_sprite.IsValidAction(AlpacaSprite.eSPRITE.STAY_2) && Data.alpaka_type == 0)
 				{
-					int num = UnityEngine.Random.Range(0, 2);
-					if (num == 0)
+					int pose = UnityEngine.Random.Range(0, 2);
+					if (pose == 0)
 					{
 						this.alpaca_sprite.SetSprite(AlpacaSprite.eSPRITE.STAY_1);
 						this.alpaca_sprite.SetScale(this.level, AlpacaSprite.eSPRITE.STAY_1, -1);
 					}
-					else if (num == 1)
+					else if (pose == 1)
 					{
 						this.alpaca_sprite.SetSprite(AlpacaSprite.eSPRITE.STAY_2);
 						this.alpaca_sprite.SetScale(this.level, AlpacaSprite.eSPRITE.STAY_2, -1);
@@ -452,30 +452,30 @@ public class Alpaka : MonoBehaviour
 
 	public virtual Vector3 GetNextTarget()
 	{
-		float num = 4f;
-		float x = base.transform.position.x - num;
-		if (x < this.am.area_top_l.position.x)
+		float range = 4f;
+		float min = base.transform.position.x - range;
+		if (min < this.am.area_top_l.position.x)
 		{
-			x = this.am.area_top_l.position.x;
+			min = this.am.area_top_l.position.x;
 		}
-		float num2 = base.transform.position.x + num;
-		if (num2 > this.am.area_top_r.position.x)
+		float max = base.transform.position.x + range;
+		if (max > this.am.area_top_r.position.x)
 		{
-			num2 = this.am.area_top_r.position.x;
+			max = this.am.area_top_r.position.x;
 		}
-		float num3 = UnityEngine.Random.Range(x, num2);
-		x = base.transform.position.y - num;
-		if (x < this.am.area_bottom.position.y)
+		float x = UnityEngine.Random.Range(min, max);
+		min = base.transform.position.y - range;
+		if (min < this.am.area_bottom.position.y)
 		{
-			x = this.am.area_bottom.position.y;
+			min = this.am.area_bottom.position.y;
 		}
-		num2 = base.transform.position.y + num;
-		if (num2 > this.am.area_top_l.position.y)
+		max = base.transform.position.y + range;
+		if (max > this.am.area_top_l.position.y)
 		{
-			num2 = this.am.area_top_l.position.y;
+			max = this.am.area_top_l.position.y;
 		}
-		float num4 = UnityEngine.Random.Range(x, num2);
-		return new Vector3(num3, num4, base.transform.position.z);
+		float y = UnityEngine.Random.Range(min, max);
+		return new Vector3(x, y, base.transform.position.z);
 	}
 
 	public virtual void Damage()

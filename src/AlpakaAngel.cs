@@ -17,8 +17,8 @@ public class AlpakaAngel : Alpaka
 
 	public override void OnDamage()
 	{
-		Vector2 vector = Vector2.MoveTowards(base.transform.position, this.target, 2f * Time.deltaTime * 0.5f);
-		base.transform.position = new Vector3(vector.x, vector.y, base.transform.position.z);
+		Vector2 tmp = Vector2.MoveTowards(base.transform.position, this.target, 2f * Time.deltaTime * 0.5f);
+		base.transform.position = new Vector3(tmp.x, tmp.y, base.transform.position.z);
 		if (1f > Vector2.Distance(base.transform.position, this.target))
 		{
 			if (this.state != Alpaka.STATE.DOWN)
@@ -43,12 +43,12 @@ public class AlpakaAngel : Alpaka
 	public override void GetWalkTexture(Transform t)
 	{
 		this.walk_count++;
-		int num = 5;
+		int interval = 5;
 		if (this.level == 6)
 		{
-			num = 3;
+			interval = 3;
 		}
-		if (this.walk_count / num % 2 == 0)
+		if (this.walk_count / interval % 2 == 0)
 		{
 			this.alpaca_sprite.SetSprite(AlpacaSprite.eSPRITE.WALK_1);
 			this.alpaca_sprite.SetScale(this.level, AlpacaSprite.eSPRITE.WALK_1, -1);

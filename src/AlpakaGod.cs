@@ -19,8 +19,8 @@ public class AlpakaGod : AlpakaMain
 	{
 		if (this.appear)
 		{
-			Vector2 vector = Vector2.MoveTowards(base.transform.position, this.target, 1f * Time.deltaTime * 0.5f);
-			base.transform.position = new Vector3(vector.x, vector.y, base.transform.position.z);
+			Vector2 tmp = Vector2.MoveTowards(base.transform.position, this.target, 1f * Time.deltaTime * 0.5f);
+			base.transform.position = new Vector3(tmp.x, tmp.y, base.transform.position.z);
 			this.GetWalkTexture(base.transform);
 			if (Vector2.Distance(base.transform.position, this.target) < 0.1f)
 			{
@@ -45,10 +45,10 @@ public class AlpakaGod : AlpakaMain
 
 	public override void OnAttack()
 	{
-		Vector2 vector = Vector2.MoveTowards(base.transform.position, this.target, 5f * Time.deltaTime);
-		base.transform.position = new Vector3(vector.x, vector.y, base.transform.position.z);
-		float num = Vector2.Distance(base.transform.position, this.target);
-		if (num < 1f)
+		Vector2 tmp = Vector2.MoveTowards(base.transform.position, this.target, 5f * Time.deltaTime);
+		base.transform.position = new Vector3(tmp.x, tmp.y, base.transform.position.z);
+		float dist = Vector2.Distance(base.transform.position, this.target);
+		if (dist < 1f)
 		{
 			if (this.current_food != null && this.current_food.state != Alpaka.STATE.DAMAGE)
 			{
@@ -73,7 +73,7 @@ public class AlpakaGod : AlpakaMain
 
 	private IEnumerator doDamage()
 	{
-		Alpaka f = this.current_food;
+		Alpaka food = this.current_food;
 		this.alpaca_sprite.ChangeDir(this.current_food.transform.position, AlpacaSprite.eSE.NONE);
 		this.alpaca_sprite.SetSprite(AlpacaSprite.eSPRITE.ATTACK_2);
 		this.alpaca_sprite.SetScale(this.level, AlpacaSprite.eSPRITE.ATTACK_2, -1);
@@ -81,7 +81,7 @@ public class AlpakaGod : AlpakaMain
 		this.am.game_main.PlayAttack();
 		this.alpaca_sprite.SetSprite(AlpacaSprite.eSPRITE.ATTACK_1);
 		this.alpaca_sprite.SetScale(this.level, AlpacaSprite.eSPRITE.ATTACK_1, -1);
-		f.Damage();
+		food.Damage();
 		yield return new WaitForSeconds(1f);
 		if (this.current_food == null)
 		{
@@ -93,8 +93,8 @@ public class AlpakaGod : AlpakaMain
 	public override void GetWalkTexture(Transform t)
 	{
 		this.walk_count++;
-		int num = 8;
-		if (this.walk_count / num % 2 == 0)
+		int interval = 8;
+		if (this.walk_count / interval % 2 == 0)
 		{
 			this.alpaca_sprite.SetSprite(AlpacaSprite.eSPRITE.WALK_1);
 			this.alpaca_sprite.SetScale(this.level, AlpacaSprite.eSPRITE.WALK_1, -1);
@@ -118,8 +118,8 @@ public class AlpakaGod : AlpakaMain
 	public override void OnMove()
 	{
 		this.GetWalkTexture(base.transform);
-		Vector2 vector = Vector2.MoveTowards(base.transform.position, this.target, (float)Alpaka.WALK_SPEED[this.level] * Time.deltaTime * 0.5f);
-		base.transform.position = new Vector3(vector.x, vector.y, base.transform.position.z);
+		Vector2 tmp = Vector2.MoveTowards(base.transform.position, this.target, (float)Alpaka.WALK_SPEED[this.level] * Time.deltaTime * 0.5f);
+		base.transform.position = new Vector3(tmp.x, tmp.y, base.transform.position.z);
 		if (0.5f > Vector2.Distance(base.transform.position, this.target))
 		{
 			this.ChangeTarget(false);

@@ -49,10 +49,10 @@ public class AlpakaGodness : Alpaka
     if (appear == true)
     {
 
-      Vector2 a = Vector2.MoveTowards(this.transform.position, target, 1f * Time.deltaTime * 0.5f);
-      transform.position = new Vector3(a.x, a.y, this.transform.position.z);
+      Vector2 tmp = Vector2.MoveTowards(this.transform.position, target, 1f * Time.deltaTime * 0.5f);
+      transform.position = new Vector3(tmp.x, tmp.y, this.transform.position.z);
 
-      if (Vector2.Distance(a, target) < 0.1f)
+      if (Vector2.Distance(tmp, target) < 0.1f)
       {
         Run();
       }
@@ -61,8 +61,8 @@ public class AlpakaGodness : Alpaka
     {
       if (state == STATE.DOWN)
       {
-        Vector2 a = Vector2.MoveTowards(this.transform.position, target, 1f * Time.deltaTime * 0.5f);
-        transform.position = new Vector3(a.x, a.y, this.transform.position.z);
+        Vector2 tmp = Vector2.MoveTowards(this.transform.position, target, 1f * Time.deltaTime * 0.5f);
+        transform.position = new Vector3(tmp.x, tmp.y, this.transform.position.z);
       }
       else
       {
@@ -74,8 +74,8 @@ public class AlpakaGodness : Alpaka
   public override void OnDamage()
   {
     // 押し戻し
-    Vector2 a = Vector2.MoveTowards(this.transform.position, target, 2f * Time.deltaTime * 0.5f);
-    transform.position = new Vector3(a.x, a.y, this.transform.position.z);
+    Vector2 tmp = Vector2.MoveTowards(this.transform.position, target, 2f * Time.deltaTime * 0.5f);
+    transform.position = new Vector3(tmp.x, tmp.y, this.transform.position.z);
 
     // 指定位置で止まる
     if (1f > Vector2.Distance(this.transform.position, target))
@@ -133,12 +133,12 @@ public class AlpakaGodness : Alpaka
   public override void GetWalkTexture(Transform t)
   {
     walk_count += 1;
-    int c = 5;
+    int interval = 5;
     if (level == 6)
     {
-      c = 3;
+      interval = 3;
     }
-    if (walk_count / c % 2 == 0)
+    if (walk_count / interval % 2 == 0)
     {
       alpaca_sprite.SetSprite(AlpacaSprite.eSPRITE.WALK_1);
       alpaca_sprite.SetScale(level, AlpacaSprite.eSPRITE.WALK_1);

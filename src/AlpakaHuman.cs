@@ -10,8 +10,8 @@ public class AlpakaHuman : Alpaka
   public override void OnDamage()
   {
     // 押し戻し
-    Vector2 a = Vector2.MoveTowards(this.transform.position, target, 2f * Time.deltaTime * 0.5f);
-    transform.position = new Vector3(a.x, a.y, this.transform.position.z);
+    Vector2 tmp = Vector2.MoveTowards(this.transform.position, target, 2f * Time.deltaTime * 0.5f);
+    transform.position = new Vector3(tmp.x, tmp.y, this.transform.position.z);
 
     // 指定位置で止まる
     if (1f > Vector2.Distance(this.transform.position, target))
@@ -45,13 +45,13 @@ public class AlpakaHuman : Alpaka
   public override void GetWalkTexture(Transform t)
   {
     walk_count += 1;
-    int c = 5;
+    int interval = 5;
     if (level == 6)
     {
-      c = 3;  // 車は歩くより早く
+      interval = 3;  // 車は歩くより早く
     }
 
-    if (walk_count / c % 2 == 0)
+    if (walk_count / interval % 2 == 0)
     {
       alpaca_sprite.SetSprite(AlpacaSprite.eSPRITE.WALK_1);
       alpaca_sprite.SetScale(level, AlpacaSprite.eSPRITE.WALK_1);

@@ -599,7 +599,7 @@ public class AlpakaMain : Alpaka
         {
           if (prompt == null || last)
           {
-            bool d = true;
+            bool mix_now = true;
 
             if (Data.level == 10 && Data.god_enable == 1 && Data.god_hp == 0 && last == false)
             {
@@ -607,22 +607,22 @@ public class AlpakaMain : Alpaka
               {
                 last_id = food.food_id;
                 prompt = Prompt.Create(Prompt.eTYPE.LAST_ALPACA);
-                d = false;
+                mix_now = false;
               }
               else if (food.name == "godness")
               {
                 prompt = Prompt.Create(Prompt.eTYPE.LAST_GOD);
-                d = false;
+                mix_now = false;
               }
               else if (food.name == "human")
               {
                 last_id = food.gameObject.GetComponent<AlpakaHuman>().human_id;
                 prompt = Prompt.Create(Prompt.eTYPE.LAST_CHAOS);
-                d = false;
+                mix_now = false;
               }
             }
             
-            if (d)
+            if (mix_now)
             {
               SetAttackFood(food);
               SetState(STATE.MIX);

@@ -442,7 +442,7 @@ public class Book : MonoBehaviour
         }
     }
 
-    public bool IsvalidNextDraw()
+    public bool IsValidNextDraw()
     {
         if (page < Data.level)
         {
@@ -564,7 +564,7 @@ public class Book : MonoBehaviour
             this.b_prev.color = new Color(1.0f, 1.0f, 1.0f, 0.2f);
             this.b_prev.GetComponent<BoxCollider2D>().enabled = false;
         }
-        if (IsvalidNextDraw())
+        if (IsValidNextDraw())
         {
             this.b_next.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
             this.b_next.GetComponent<BoxCollider2D>().enabled = true;

@@ -670,8 +670,8 @@ public class Data
 			if(all_rare == true)
 			{
 				//可能性
-				int nc_rare = UnityEngine.Random.Range(0, 4);
-				if(nc_rare == 1)
+				int rare_random = UnityEngine.Random.Range(0, 4);
+				if(rare_random == 1)
 				{
 					//INDEX化
 					rare_type = rare_already_list[UnityEngine.Random.Range(0, rare_already_list.Count)];
@@ -685,20 +685,20 @@ public class Data
 				}
 
 				//Debug
-				if(nc_rare == 1)
+				if(rare_random == 1)
 				{
 					Utils.Log("RARE_ALL_ENABLED: Change to RARE = " + rare_type + " rare_already_list.Count=" + rare_already_list.Count + " [" + rare_already_list_str + "]");
 				}
 				else
 				{
-					Utils.Log("RARE_ALL_ENABLED: Not to RARE... random=" + nc_rare + " rare_already_list.Count=" + rare_already_list.Count + " [" + rare_already_list_str + "]");
+					Utils.Log("RARE_ALL_ENABLED: Not to RARE... random=" + rare_random + " rare_already_list.Count=" + rare_already_list.Count + " [" + rare_already_list_str + "]");
 				}
 			}
 			else
 			{
 				//可能性
-				int nc_rare = UnityEngine.Random.Range(0, 1 + 1);
-				if(nc_rare == 1)
+				int rare_random = UnityEngine.Random.Range(0, 1 + 1);
+				if(rare_random == 1)
 				{
 					//INDEX化
 					rare_type = rare_list[UnityEngine.Random.Range(0, rare_list.Count)];
@@ -712,13 +712,13 @@ public class Data
 				}
 
 				//Debug
-				if(nc_rare == 1)
+				if(rare_random == 1)
 				{
 					Utils.Log("CHK_RARE_LIST: Change to RARE = " + rare_type + " rare_list.Count=" + rare_list.Count + " [" + rare_list_str + "]");
 				}
 				else
 				{
-					Utils.Log("CHK_RARE_LIST: Not to RARE... random=" + nc_rare + " rare_list.Count=" + rare_list.Count + " [" + rare_list_str + "]");
+					Utils.Log("CHK_RARE_LIST: Not to RARE... random=" + rare_random + " rare_list.Count=" + rare_list.Count + " [" + rare_list_str + "]");
 				}
 			}
 

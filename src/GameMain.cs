@@ -191,39 +191,39 @@ public class GameMain : MonoBehaviour
 		Vector2 pos;
 		if(alpaka_manager.alpaka.prompt != null){
 			var prompt = alpaka_manager.alpaka.prompt;
-			var mask = Utils.GetObject(camera_ui,Data.MASK_UI);
+			var obj = Utils.GetObject(camera_ui,Data.MASK_UI);
 
 			if(Input.GetMouseButtonUp(0))
 			{
 				// prompt NORMAL
 				if(prompt.type == Prompt.eTYPE.NORMAL){
-					if(prompt.query.gameObject == mask){
+					if(prompt.query.gameObject == obj){
 						UnityEngine.Object.Destroy(alpaka_manager.alpaka.prompt.gameObject);
 						alpaka_manager.alpaka.prompt = null;
 					}
 				}
 				else if(prompt.type == Prompt.eTYPE.REVIEW){
-					LinkToReview(mask);
+					LinkToReview(obj);
 				}
 				else if(prompt.type == Prompt.eTYPE.GIRAFFE){
-					if(prompt.no.gameObject == mask){
+					if(prompt.no.gameObject == obj){
 						UnityEngine.Object.Destroy(alpaka_manager.alpaka.prompt.gameObject);
 						alpaka_manager.alpaka.prompt = null;
 					}
-					else if(prompt.query.gameObject == mask){
+					else if(prompt.query.gameObject == obj){
 						LinkToGiraffe();
 						UnityEngine.Object.Destroy(alpaka_manager.alpaka.prompt.gameObject);
 						alpaka_manager.alpaka.prompt = null;
 					}
 				}
 				else if(prompt.type == Prompt.eTYPE.VIDEO && touch_type == prompt.type){
-					if(prompt.yes.gameObject == mask){
+					if(prompt.yes.gameObject == obj){
 						PlayClick();
 						WebMediator.PlayVideo();
 						UnityEngine.Object.Destroy(alpaka_manager.alpaka.prompt.gameObject);
 						alpaka_manager.alpaka.prompt = null;
 
-					}else if(prompt.no.gameObject == mask){
+					}else if(prompt.no.gameObject == obj){
 						PlayClick();
 						alpaka_manager.check_reward = false;
 						alpaka_manager.IsPossibleVideoReward();
@@ -232,14 +232,14 @@ public class GameMain : MonoBehaviour
 					}
 				}
 				else if(touch_type == prompt.type){
-					if(prompt.yes.gameObject == mask){
+					if(prompt.yes.gameObject == obj){
 						if(prompt.type == Prompt.eTYPE.RETRY){
 							Data.GameRetry();
 							StartCoroutine(Quit());
 						}else{
 							alpaka_manager.alpaka.DoLastTouch();
 						}
-					}else if(prompt.no.gameObject == mask){
+					}else if(prompt.no.gameObject == obj){
 						UnityEngine.Object.Destroy(alpaka_manager.alpaka.prompt.gameObject);
 						alpaka_manager.alpaka.prompt = null;
 					}
@@ -248,7 +248,7 @@ public class GameMain : MonoBehaviour
 				touch_type = Prompt.eTYPE.NONE;
 			}
 			else if(Input.GetMouseButtonDown(0)){
-				if(prompt.yes.gameObject == mask || prompt.no.gameObject == mask){
+				if(prompt.yes.gameObject == obj || prompt.no.gameObject == obj){
 					touch_type = prompt.type;
 				}
 			}
@@ -257,19 +257,19 @@ public class GameMain : MonoBehaviour
 
 		if(Input.GetMouseButtonUp(0))
 		{
-			var mask = Utils.GetObject(camera_ui,Data.MASK_UI);
+			var obj = Utils.GetObject(camera_ui,Data.MASK_UI);
 
-			if(icon_status == mask){
+			if(icon_status == obj){
 				running = false;
 				PlayClick();
 				book = Book.Open(this);
 			}
-			else if(icon_album == mask){
+			else if(icon_album == obj){
 				running = false;
 				PlayClick();
 				album = Album.Open(this);
 			}
-			else if(icon_volume.gameObject == mask){
+			else if(icon_volume.gameObject == obj){
 				PlayClick();
 				if(Data.ChangeVolume()){
 					bgm.GetComponent<AudioSource>().Stop();
@@ -277,7 +277,7 @@ public class GameMain : MonoBehaviour
 					PlayBGM();
 				}
 			}
-			else if(icon_tweet == mask)
+			else if(icon_tweet == obj)
 			{
 				if(!image_save)
 				{
@@ -285,22 +285,22 @@ public class GameMain : MonoBehaviour
 					StartCoroutine(Share());
 				}
 			}
-			else if(icon_video.gameObject == mask)
+			else if(icon_video.gameObject == obj)
 			{
 				PlayClick();
 				alpaka_manager.alpaka.prompt = Prompt.Create(Prompt.eTYPE.VIDEO);
 			}
-			else if(icon_retry == mask)
+			else if(icon_retry == obj)
 			{
 				PlayClick();
 				alpaka_manager.alpaka.prompt = Prompt.Create(Prompt.eTYPE.RETRY);
 			}
-			else if(icon_review == mask)
+			else if(icon_review == obj)
 			{
 				PlayClick();
 				alpaka_manager.alpaka.prompt = Prompt.Create(Prompt.eTYPE.REVIEW);
 			}
-			else if(icon_giraffe == mask)
+			else if(icon_giraffe == obj)
 			{
 				PlayClick();
 				alpaka_manager.alpaka.prompt = Prompt.Create(Prompt.eTYPE.GIRAFFE);

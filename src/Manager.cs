@@ -66,12 +66,12 @@ public class Manager : MonoBehaviour
 			ScreenWidth = Screen.width;
 			ScreenHeight = Screen.height;
 
-			float a = 0.625f;
-			float b = ScreenWidth * 1.0f;
-			float c = ScreenHeight * 1.0f;
-			float d = b / c;
-			if(a > d){
-				float scale = d / a;
+			float base_aspect = 0.625f;
+			float width = ScreenWidth * 1.0f;
+			float height = ScreenHeight * 1.0f;
+			float aspect = width / height;
+			if(base_aspect > aspect){
+				float scale = aspect / base_aspect;
 				GameMain.camera_ui.transform.localScale = new Vector3(scale, scale, 1f);
 				game_main.transform.localScale = new Vector3(scale, scale, 1f);
 			}else{
