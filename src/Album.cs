@@ -106,7 +106,7 @@ public class Album : MonoBehaviour
 	//アイテム詳細アニメをセット
 	void SetDetailAnim(int item_id)
 	{
-		detail ["album_detail"].time = (float)item_id;
+		detail ["album_detail"].time = item_id;
 		detail ["album_detail"].speed = 0;
 		detail.Play();
 	}

@@ -278,7 +278,7 @@ public class AlpacaSprite
 		}
 		else
 		{
-			Vector2 p = Vector2.MoveTowards(this.speech.transform.position, pos, (float)speed * Time.deltaTime);
+			Vector2 p = Vector2.MoveTowards(this.speech.transform.position, pos, speed * Time.deltaTime);
 			this.speech.transform.position = new Vector3(p.x, p.y, pos.z);
 		}
 	}

@@ -182,7 +182,7 @@ public class Alpaka : MonoBehaviour
 			return;
 		}
 		this.GetWalkTexture(base.transform);
-		Vector2 tmp = Vector2.MoveTowards(base.transform.position, this.target, (float)Alpaka.WALK_SPEED[this.level] * Time.deltaTime * 0.5f);
+		Vector2 tmp = Vector2.MoveTowards(base.transform.position, this.target, Alpaka.WALK_SPEED[this.level] * Time.deltaTime * 0.5f);
 		base.transform.position = new Vector3(tmp.x, tmp.y, base.transform.position.z);
 		if (0.5f > Vector2.Distance(base.transform.position, this.target))
 		{
@@ -359,7 +359,7 @@ public class Alpaka : MonoBehaviour
 
 	private IEnumerator SetTargetDelay()
 	{
-		yield return new WaitForSeconds((float)UnityEngine.Random.Range(3, 5));
+		yield return new WaitForSeconds(UnityEngine.Random.Range(3, 5));
 		this.SetTarget();
 		yield break;
 	}

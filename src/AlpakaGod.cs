@@ -29,7 +29,7 @@ public class AlpakaGod : AlpakaMain
 		}
 		else
 		{
-			((Alpaka)this).Update();
+			base.Update();
 		}
 	}
 
@@ -118,7 +118,7 @@ public class AlpakaGod : AlpakaMain
 	public override void OnMove()
 	{
 		this.GetWalkTexture(base.transform);
-		Vector2 tmp = Vector2.MoveTowards(base.transform.position, this.target, (float)Alpaka.WALK_SPEED[this.level] * Time.deltaTime * 0.5f);
+		Vector2 tmp = Vector2.MoveTowards(base.transform.position, this.target, Alpaka.WALK_SPEED[this.level] * Time.deltaTime * 0.5f);
 		base.transform.position = new Vector3(tmp.x, tmp.y, base.transform.position.z);
 		if (0.5f > Vector2.Distance(base.transform.position, this.target))
 		{

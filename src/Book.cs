@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -232,8 +231,7 @@ public class Book : MonoBehaviour
                 else if (b_info == obj)
                 {
                     game_main.PlayClick();
-                    String url = "https://studio.example/";
-                    Application.OpenURL(url);
+                    Application.OpenURL("https://studio.example/");
                 }
                 else if (b_optout == obj)
                 {
@@ -243,9 +241,7 @@ public class Book : MonoBehaviour
                 else if (b_game == obj)
                 {
                     game_main.PlayClick();
-                    String url = string.Empty;
-                    url = "https://play.google.com/store/apps/developer?id=SampleStudio";
-                    Application.OpenURL(url);
+                    Application.OpenURL("https://play.google.com/store/apps/developer?id=SampleStudio");
                 }
                 else if (b_lang_en == obj)
                 {
@@ -688,8 +684,7 @@ public class Book : MonoBehaviour
         this.turn_num.text = (Data.game_turn + 1).ToString();
 
         this.complete.sprite = Resources.Load<Sprite>("img/a_book" + Data.prefix + "/book_complete");
-        int val = GetCompletePer();
-        this.complete_num.text = val.ToString();
+        this.complete_num.text = GetCompletePer().ToString();
 
         this.rare_mark.sprite = Resources.Load<Sprite>("img/a_book" + Data.prefix + "/book_rare_class");
         this.current_mark.sprite = Resources.Load<Sprite>("img/a_book" + Data.prefix + "/book_current");
@@ -754,6 +749,6 @@ public class Book : MonoBehaviour
             if (Data.rare_enabled[i] == 1) complete++;
         }
 
-        return (int)((((float)complete) / 24.0f) * 1.0f * 100);
+        return (int)(complete / 24.0f * 100);
     }
 }

@@ -188,7 +188,6 @@ public class GameMain : MonoBehaviour
 
 	public void TouchEvent()
 	{
-		Vector2 pos;
 		if(alpaka_manager.alpaka.prompt != null){
 			var prompt = alpaka_manager.alpaka.prompt;
 			var obj = Utils.GetObject(camera_ui,Data.MASK_UI);
@@ -308,7 +307,6 @@ public class GameMain : MonoBehaviour
 		}
 		else if(Input.GetMouseButtonDown(0) || Input.GetMouseButton(0))
 		{
-			pos = new Vector2(Input.mousePosition.x,Input.mousePosition.y);
 			var col = Utils.GetObject(Camera.main,1);
 			if(col != null && reward_prompt_enabled == false && Data.level < 11) // touched
 			{

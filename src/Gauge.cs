@@ -88,7 +88,7 @@ public class Gauge : MonoBehaviour
 
 	public void SetGauge(int value,int max)
 	{
-		float per = (float)value / (float)max;
+		float per = (float)value / max;
 		anim["gauge"].normalizedTime = per;
 		anim["gauge"].speed = 0;
 		anim.Play();

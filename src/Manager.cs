@@ -67,8 +67,8 @@ public class Manager : MonoBehaviour
 			ScreenHeight = Screen.height;
 
 			float base_aspect = 0.625f;
-			float width = ScreenWidth * 1.0f;
-			float height = ScreenHeight * 1.0f;
+			float width = ScreenWidth;
+			float height = ScreenHeight;
 			float aspect = width / height;
 			if(base_aspect > aspect){
 				float scale = aspect / base_aspect;
