@@ -63,7 +63,7 @@ public class Album : MonoBehaviour
 		}
 	
 	}
-	Item[] items=new Item[10];
+	Item[] items=new Item[Data.ITEM_ALBUM_MAX];
 	public bool pickup;
 
 	// Use this for initialization

@@ -359,7 +359,7 @@ public class Alpaka : MonoBehaviour
 
 	private IEnumerator SetTargetDelay()
 	{
-		yield return new WaitForSeconds(UnityEngine.Random.Range(3, 5));
+		yield return new WaitForSeconds(UnityEngine.Random.Range(MIN_TIME, MAX_TIME));
 		this.SetTarget();
 		yield break;
 	}

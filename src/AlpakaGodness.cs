@@ -203,8 +203,8 @@ public class AlpakaGodness : Alpaka
 
       //　神モード時ダメージ
       Data.GodDamage();
-      Gauge.power.SetGauge(Data.power, 60);
-      Gauge.god.SetGauge(Data.god_hp, 300);
+      Gauge.power.SetGauge(Data.power, Data.POWER_MAX);
+      Gauge.god.SetGauge(Data.god_hp, Data.GOD_HP_MAX);
     }
   }
 

@@ -124,7 +124,7 @@ public class AlpakaMain : Alpaka
     // ゲーム中は 0-13レベル
     // カオスは14レベル以降
     if (Data.alpaka_type == 0) return level;
-    else return 14 + Data.alpaka_type - 1;
+    else return Data.LEVEL_ALL_MAX + Data.alpaka_type - 1;
   }
 
   // 種-------------------------------------------------------
@@ -314,18 +314,18 @@ public class AlpakaMain : Alpaka
         {
           // 神
           AlpakaGod god = food.gameObject.GetComponent<AlpakaGod>();
-          am.ChargeGod(god.god_id, 600000000);
+          am.ChargeGod(god.god_id, AlpakaManager.CHARGE_MAX);
         }
         else if (food.name == "alpaka_angel")
         {
           // 天使
           AlpakaAngel angel = food.gameObject.GetComponent<AlpakaAngel>();
-          am.ChargeAngel(angel.angel_id, 600000000);
+          am.ChargeAngel(angel.angel_id, AlpakaManager.CHARGE_MAX);
         }
         else
         {
           // 種
-          am.Charge(food.food_id, 600000000);
+          am.Charge(food.food_id, AlpakaManager.CHARGE_MAX);
         }
 
         // 混ぜ後ポーズ
@@ -383,10 +383,10 @@ public class AlpakaMain : Alpaka
           {
             am.godness.Appear();
           }
-          Gauge.power.SetGauge(Data.power, 60);
+          Gauge.power.SetGauge(Data.power, Data.POWER_MAX);
 
           AlpakaAngel angel = food.gameObject.GetComponent<AlpakaAngel>();
-          am.ChargeAngel(angel.angel_id, 600000000);
+          am.ChargeAngel(angel.angel_id, AlpakaManager.CHARGE_MAX);
 
           am.IsPossibleVideoReward();
         }
@@ -435,17 +435,17 @@ public class AlpakaMain : Alpaka
           yield return new WaitForSeconds(1.0f);
           if (last)
           {
-            LastLevelUp(12);
+            LastLevelUp(Data.LAST_CHAOS);
           }
           else
           {
-            LastLevelUp(11);
+            LastLevelUp(Data.LAST_GOD);
           }
         }
         else if (food.name == "alpaka")
         {
           food.Stop();
-          LastLevelUp(13);
+          LastLevelUp(Data.LAST_ALPAKA);
         }
         else
         {
@@ -590,7 +590,7 @@ public class AlpakaMain : Alpaka
       // レベル9以上 も、爆弾の時だけ食べることができる
       if ((food.name == "alpaka" && level != 8 && level != 9 && level != 10)
         || (food.name == "alpaka_god" && level == 8)
-        || (food.name == "alpaka_angel" && (level == 9 || (level == 10 && Data.power < 60)))
+        || (food.name == "alpaka_angel" && (level == 9 || (level == 10 && Data.power < Data.POWER_MAX)))
         || (food.name == "godness")
         || (food.name == "human")
         || (food.name == "alpaka" && level == 10 && Data.god_enable == 1 && Data.god_hp == 0))
@@ -930,11 +930,11 @@ public class AlpakaMain : Alpaka
       // レベル10以上
       Gauge.Create(Gauge.eTYPE.POWER);
       Gauge.power.SetStr();
-      Gauge.power.SetGauge(Data.power, 60);
+      Gauge.power.SetGauge(Data.power, Data.POWER_MAX);
 
       Gauge.Create(Gauge.eTYPE.GOD);
       Gauge.god.SetStr();
-      Gauge.god.SetGauge(Data.god_hp, 300);
+      Gauge.god.SetGauge(Data.god_hp, Data.GOD_HP_MAX);
     }
 
     if (level == 6 || level == 7)
@@ -1087,7 +1087,7 @@ public class AlpakaMain : Alpaka
     level = _level;
     alpaca_sprite.UpdateSpriteSet(Data.level);    // 追加したテクスチャに置き換え
 
-    if (_level == 12)
+    if (_level == Data.LAST_CHAOS)
     {
       am.HumanStop();
       am.AlpakaStop();

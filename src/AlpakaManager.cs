@@ -90,16 +90,16 @@ public class AlpakaManager : MonoBehaviour {
                     god_limit[index] =System.Convert.ToInt64 (t);
                 }
             }
-        } else if(Data.level == 9 || Data.level == FOOD_MAX  && Data.god_hp>0 )
+        } else if(Data.level == 9 || Data.level == 10  && Data.god_hp>0 )
             {
                 AngelStart();
             }else{
                 AngelStop();
             }
-        if(Data.level == FOOD_MAX) {
+        if(Data.level == 10) {
             godness.Run();
         }
-        if (Data.level == FOOD_MAX  && Data.god_enable == 1 &&Data.god_hp == 0) {
+        if (Data.level == 10  && Data.god_enable == 1 &&Data.god_hp == 0) {
             HumanStart(false);
         } else if(Data.level == 11 || Data.level == 13) {
             HumanStart(true);
@@ -115,14 +115,14 @@ public class AlpakaManager : MonoBehaviour {
                     GameMain.icon_video.gameObject.SetActive(false);
                 game_main.reward_prompt_enabled=false;
             }
-            if(Data.level == 9 || Data.level == FOOD_MAX  && Data.god_enable == 1 && Data.god_hp>0)
-                if(UnityEngine.Random.Range(0,300)==FOOD_MAX)
+            if(Data.level == 9 || Data.level == 10  && Data.god_enable == 1 && Data.god_hp>0)
+                if(UnityEngine.Random.Range(0,300)==10)
                 {
                     alpaka.Beam();
                     godness.Beam();
                 }
             int foodcount=FOOD_MAX;
-            if(Data.level == 9 || Data.level == FOOD_MAX)
+            if(Data.level == 9 || Data.level == 10)
                 foodcount=2;
             else if(Data.level == 11 || Data.level == 13)
                 foodcount=2*3;
@@ -158,7 +158,7 @@ public class AlpakaManager : MonoBehaviour {
                         }
                     }
                 }
-            } else if(Data.level == 9 || Data.level == FOOD_MAX)
+            } else if(Data.level == 9 || Data.level == 10)
             {
                 for(int index=0;index < alpaka_angel.Length;++index){
                     if(alpaka_angel[index].gameObject.activeSelf)
@@ -338,7 +338,7 @@ public class AlpakaManager : MonoBehaviour {
                     if (alpaka.Mix (godness)) {
                         return true;
                     }	
-                }else if(Data.power == 60 && Data.god_hp>0 && !godness.appear){
+                }else if(Data.power == Data.POWER_MAX && Data.god_hp>0 && !godness.appear){
                     alpaka.PowerBeam();
                 }
             }else
@@ -507,7 +507,7 @@ public class AlpakaManager : MonoBehaviour {
         }
     }
     public bool ChkVideoReward(){
-        if(Data.level <=8 || Data.level == 9 || Data.level == FOOD_MAX)
+        if(Data.level <=8 || Data.level == 9 || Data.level == 10)
             return true;
         return false;
     }
@@ -542,7 +542,7 @@ public class AlpakaManager : MonoBehaviour {
                     PlayerPrefs.SetString (".GOD_CHARGE_LIMIT_"+index,god_limit[index].ToString ());
                 }
             }
-        } else if(Data.level == 9 || Data.level == FOOD_MAX){
+        } else if(Data.level == 9 || Data.level == 10){
             for(int index=0;index < alpaka_angel.Length;++index){
                 if(alpaka_angel[index].gameObject.activeSelf && angel_state[index] == FOOD_STATE.CHARGE){
                     angel_time[index] = 1;

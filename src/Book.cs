@@ -73,7 +73,7 @@ public class Book : MonoBehaviour
         AlpacaSprite.eSPRITE.STAY_1, AlpacaSprite.eSPRITE.STAY_1, AlpacaSprite.eSPRITE.STAY_1,
         AlpacaSprite.eSPRITE.STAY_1, AlpacaSprite.eSPRITE.WALK_1
     };
-    private readonly static AlpacaSprite.eSPRITE[] tALPACA_POSE_RARE = new AlpacaSprite.eSPRITE[10];
+    private readonly static AlpacaSprite.eSPRITE[] tALPACA_POSE_RARE = new AlpacaSprite.eSPRITE[Data.RARE_MAX];
 
     private SpriteSet sprite_set;
     private Data.eLANG lang;
@@ -198,7 +198,7 @@ public class Book : MonoBehaviour
                     }
                     else
                     {
-                        if (this.page + 1 < 10)
+                        if (this.page + 1 < Data.RARE_MAX)
                         {
                             game_main.PlayClick();
                             this.page++;
@@ -497,28 +497,28 @@ public class Book : MonoBehaviour
         this.sprite_set = ss;
         if(page == 0)
         {
-            this.alpaca.sprite = ss.sprite[2];
+            this.alpaca.sprite = ss.sprite[(int)AlpacaSprite.eSPRITE.WALK_1];
         }
         else if(Data.level == page && Data.alpaka_type == 0)
         {
             if (page == 4 || page == 5 || page == 7 || page == 8 || page == 10)
             {
-                this.alpaca.sprite = ss.sprite[0];
+                this.alpaca.sprite = ss.sprite[(int)AlpacaSprite.eSPRITE.STAY_1];
             }
             else
             {
-                this.alpaca.sprite = ss.sprite[2];
+                this.alpaca.sprite = ss.sprite[(int)AlpacaSprite.eSPRITE.WALK_1];
             }
         }
         else
         {
             if (page == 4 || page == 5 || page == 7 || page == 8 || page == 10)
             {
-                this.alpaca.sprite = ss.sprite[0];
+                this.alpaca.sprite = ss.sprite[(int)AlpacaSprite.eSPRITE.STAY_1];
             }
             else
             {
-                this.alpaca.sprite = ss.sprite[2];
+                this.alpaca.sprite = ss.sprite[(int)AlpacaSprite.eSPRITE.WALK_1];
             }
         }
         this.alpaca.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
@@ -610,11 +610,11 @@ public class Book : MonoBehaviour
 
         if(page == 7)
         {
-            this.alpaca.sprite = ss.sprite[2];
+            this.alpaca.sprite = ss.sprite[(int)AlpacaSprite.eSPRITE.WALK_1];
         }
         else
         {
-            this.alpaca.sprite = ss.sprite[0];
+            this.alpaca.sprite = ss.sprite[(int)AlpacaSprite.eSPRITE.STAY_1];
         }
 
         this.alpaca.transform.localPosition = new Vector3(
@@ -638,7 +638,7 @@ public class Book : MonoBehaviour
             this.b_prev.color = new Color(1.0f, 1.0f, 1.0f, 0.2f);
             this.b_prev.GetComponent<BoxCollider2D>().enabled = false;
         }
-        if(page+1 < 10)
+        if(page+1 < Data.RARE_MAX)
         {
             this.b_next.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
             this.b_next.GetComponent<BoxCollider2D>().enabled = true;
@@ -744,7 +744,7 @@ public class Book : MonoBehaviour
         if (Data.last_alpaka == 1) complete++;
         if (Data.last_chaos == 1) complete++;
         if (Data.last_god == 1) complete++;
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < Data.RARE_MAX; i++)
         {
             if (Data.rare_enabled[i] == 1) complete++;
         }

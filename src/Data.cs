@@ -88,9 +88,9 @@ public class Data
 	public static int last_alpaka		= 0;
 	public static int game_turn			= 0;
 	public static int alpaka_type		= 0;
-	public static int[] rare_enabled	= new int[10];
+	public static int[] rare_enabled	= new int[RARE_MAX];
 
-	public static int[] item_enabled	= new int[10];
+	public static int[] item_enabled	= new int[ITEM_ALBUM_MAX];
 	public static int coin_total_count	= 0;
 	public static int coin_count		= 0;
 	public static int item_pos			= 0;
@@ -170,18 +170,18 @@ public class Data
 		last_alpaka			= PlayerPrefs.GetInt(".LAST_ALPAKA");
 		game_turn			= PlayerPrefs.GetInt(".GAME_TURN");
 		alpaka_type			= PlayerPrefs.GetInt(".ALPAKA_TYPE");
-		for(int i=0;i < 10;i++)
+		for(int i=0;i < RARE_MAX;i++)
 		{
 			rare_enabled[i]	= PlayerPrefs.GetInt(".RARE_ENABLED_" + i);
 		}
 		volume_off			= PlayerPrefs.GetInt(".VOLUME_OFF");
 		GameMain.ChangeVolume(YES ^ volume_off);
-		for(int i=0;i < 10;i++)
+		for(int i=0;i < ITEM_ALBUM_MAX;i++)
 		{
 			item_enabled[i]	= PlayerPrefs.GetInt(".ITEM_ENABLED_" + i);
 
 			//最初から解除するのは1だけだから...
-			if(i < (10 - 1) && item_enabled[i] == YES)
+			if(i < (ITEM_ALBUM_MAX - 1) && item_enabled[i] == YES)
 			{
 				item_pos = i + 1;
 			}
@@ -305,7 +305,7 @@ public class Data
 				PlayerPrefs.SetInt(".COIN_COUNT", coin_count);
 				PlayerPrefs.SetInt(".ITEM_ENABLED_" + item_pos, YES);
 
-				if(item_pos < (10 - 1))
+				if(item_pos < (ITEM_ALBUM_MAX - 1))
 				{
 					item_pos++;
 				}
@@ -483,7 +483,7 @@ public class Data
 	 */
 	public static void LastLevelUp(int _level)
 	{
-		if(_level == 11)
+		if(_level == LAST_GOD)
 		{
 			PlayerPrefs.SetInt(".LAST_GOD", YES);
 			last_god = YES;

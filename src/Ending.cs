@@ -56,7 +56,7 @@ public class Ending : MonoBehaviour
 
         last_level = level;
         Gauge.exp.SetEnabled(false);
-        if (last_level == 12)
+        if (last_level == Data.LAST_CHAOS)
         {
             am.ChaosArea();
             alpaka.back.color = new Color(0.4f, 0.4f, 0.4f, 1f);
@@ -275,16 +275,16 @@ public class Ending : MonoBehaviour
     public void SetEndingDescSprite(int level)
     {
         UnsetEndingDescSprite();
-        if (level == 11)
+        if (level == Data.LAST_GOD)
         {
             sprite[1] = Resources.Load<Sprite>("img/a_ending" + Data.prefix + "/ending_god");
         }
-        else if (level == 12)
+        else if (level == Data.LAST_CHAOS)
         {
             sprite[0] = Resources.Load<Sprite>("img/a_ending" + Data.prefix + "/ending_chaos_1");
             sprite[1] = Resources.Load<Sprite>("img/a_ending" + Data.prefix + "/ending_chaos_2");
         }
-        else if (level == 13)
+        else if (level == Data.LAST_ALPAKA)
         {
             sprite[1] = Resources.Load<Sprite>("img/a_ending" + Data.prefix + "/ending_alpaka");
         }

@@ -146,10 +146,10 @@ public class GameMain : MonoBehaviour
 			if(Data.level == 10)
 			{
 				Gauge.Create(Gauge.eTYPE.POWER);
-				Gauge.power.SetGauge(Data.power, 60);
+				Gauge.power.SetGauge(Data.power, Data.POWER_MAX);
 				Gauge.power.SetStr();
 				Gauge.Create(Gauge.eTYPE.GOD);
-				Gauge.god.SetGauge(Data.god_hp,300);
+				Gauge.god.SetGauge(Data.god_hp,Data.GOD_HP_MAX);
 				Gauge.god.SetStr();
 			}
 

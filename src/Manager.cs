@@ -46,10 +46,10 @@ public class Manager : MonoBehaviour
 			Gauge.exp.SetGauge(Data.exp,Data.GetNextExp());
 			Gauge.exp.SetExp(Data.exp,Data.GetNextExp());
 			Gauge.Create(Gauge.eTYPE.POWER);
-			Gauge.power.SetGauge(Data.power,60);
+			Gauge.power.SetGauge(Data.power,Data.POWER_MAX);
 			Gauge.power.SetStr();
 			Gauge.Create(Gauge.eTYPE.GOD);
-			Gauge.god.SetGauge(Data.god_hp,300);
+			Gauge.god.SetGauge(Data.god_hp,Data.GOD_HP_MAX);
 			Gauge.god.SetStr();
 			if(game_main.book != null){
 				game_main.book.Close();
