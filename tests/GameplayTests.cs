@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// J1-J12 of JOBS.md, played through the example's scene with taps and frames.
+// The game played from start to ending and retry, through the example's scene with taps and frames.
 public class GameplayTests
 {
 	const string FOOD_0_OUT = ".FOOD_CHARGE_TIME_0";
@@ -40,7 +40,7 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void J1_start_reads_the_save_and_resumes_it_after_a_restart()
+	public void Start_reads_the_save_and_resumes_it_after_a_restart()
 	{
 		Game.Start(".ALPAKA_LEVEL", 2, ".ALPAKA_EXP", 17, FOOD_0_OUT, "1", ".FOOD_CHARGE_LIMIT_0", "0");
 		Game.Run(1);
@@ -61,7 +61,7 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void J2_the_first_start_shows_the_description_once()
+	public void The_first_start_shows_the_description_once()
 	{
 		string dir = Game.NewDir();
 		Game.StartIn(dir);
@@ -79,7 +79,7 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void J3_J4_attack_then_eat_a_food_which_charges_and_comes_back()
+	public void Attack_then_eat_a_food_which_charges_and_comes_back()
 	{
 		Game.Start(FOOD_0_OUT, "1", ".FOOD_CHARGE_LIMIT_0", "0");
 		Game.Run(0.5f);
@@ -104,7 +104,7 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void J5_a_full_gauge_evolves_to_the_next_level()
+	public void A_full_gauge_evolves_to_the_next_level()
 	{
 		Game.Start(".ALPAKA_EXP", 27, FOOD_0_OUT, "1", ".FOOD_CHARGE_LIMIT_0", "0");
 		Game.Run(0.5f);
@@ -119,7 +119,7 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void J5_a_rare_type_is_chosen_when_every_ending_is_done()
+	public void A_rare_type_is_chosen_when_every_ending_is_done()
 	{
 		Game.Start(".ALPAKA_EXP", 27, FOOD_0_OUT, "1", ".FOOD_CHARGE_LIMIT_0", "0", ".LAST_GOD", 1, ".LAST_CHAOS", 1, ".LAST_ALPAKA", 1);
 		UnityEngine.Random.InitState(1);
@@ -132,7 +132,7 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void J6_the_level_7_shadow_is_hit_by_the_gods_and_evolves()
+	public void The_level_7_shadow_is_hit_by_the_gods_and_evolves()
 	{
 		Game.Start(".ALPAKA_LEVEL", 7, ".ALPAKA_EXP", 597, FOOD_0_OUT, "1", ".FOOD_CHARGE_LIMIT_0", "0");
 		Game.Run(0.5f);
@@ -158,7 +158,7 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void J7_at_level_8_the_gods_are_eaten()
+	public void At_level_8_the_gods_are_eaten()
 	{
 		Game.Start(".ALPAKA_LEVEL", 8, ".GOD_CHARGE_TIME_0", "1", ".GOD_CHARGE_LIMIT_0", "0");
 		Game.Run(0.5f);
@@ -179,7 +179,7 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void J8_angels_come_at_level_9_push_the_alpaca_and_are_eaten()
+	public void Angels_come_at_level_9_push_the_alpaca_and_are_eaten()
 	{
 		Game.Start(".ALPAKA_LEVEL", 8, ".ALPAKA_EXP", 585, ".GOD_CHARGE_TIME_0", "1", ".GOD_CHARGE_LIMIT_0", "0", FOOD_0_OUT, "1", ".FOOD_CHARGE_LIMIT_0", "0");
 		Game.Run(0.5f);
@@ -199,7 +199,7 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void J9_full_power_brings_the_goddess_and_her_beam_damage_downs_her()
+	public void Full_power_brings_the_goddess_and_her_beam_damage_downs_her()
 	{
 		Game.Start(".ALPAKA_LEVEL", 10, ".POWER", 55, ".GOD_HP", 30, ".ANGEL_CHARGE_TIME_0", "1", ".ANGEL_CHARGE_LIMIT_0", "0");
 		Game.Run(0.5f);
@@ -239,7 +239,7 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void J10_the_final_choice_asks_then_evolves_to_the_last_alpaca()
+	public void The_final_choice_asks_then_evolves_to_the_last_alpaca()
 	{
 		StartGoddessDown();
 		Game.Tap("godness");
@@ -257,7 +257,7 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void J10_eating_a_human_ends_in_chaos()
+	public void Eating_a_human_ends_in_chaos()
 	{
 		StartGoddessDown();
 		// the humans come on the real clock, within a minute
@@ -268,7 +268,7 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void J11_the_ending_shows_every_level_then_quits_and_the_next_start_resumes_it()
+	public void The_ending_shows_every_level_then_quits_and_the_next_start_resumes_it()
 	{
 		StartGoddessDown();
 		Game.Tap("godness");
@@ -308,7 +308,7 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void J11_the_chaos_level_fills_the_field_with_up_to_100_alpacas()
+	public void The_chaos_level_fills_the_field_with_up_to_100_alpacas()
 	{
 		Game.Start(".ALPAKA_LEVEL", 12, ".LAST_CHAOS", 1);
 		Game.Run(60);
@@ -316,7 +316,7 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void J12_retry_starts_the_next_turn_at_level_0_with_double_exp()
+	public void Retry_starts_the_next_turn_at_level_0_with_double_exp()
 	{
 		Game.Start(".ALPAKA_LEVEL", 11, ".LAST_GOD", 1);
 		Game.Tap("icon_retry");

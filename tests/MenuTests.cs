@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// J13-J23: the book, album, coin and the icons, played through the scene with taps and frames.
+// The book, album, coin and the icons, played through the scene with taps and frames.
 public class MenuTests
 {
 	// a save of a player who has seen all three endings, in Japanese (the album and the coin need both)
@@ -29,7 +29,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J13_BookOpensOnTheCurrentPageAndTurnsWithinReachedPages()
+	public void Book_opens_on_the_current_page_and_turns_within_reached_pages()
 	{
 		GameMain main = Game.Start(".ALPAKA_LEVEL", 3, ".ALPAKA_EXP", 10);
 		Game.Tap("icon_status");
@@ -74,7 +74,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J14_BookLanguageIsSavedAndUsedEverywhere()
+	public void Book_language_is_saved_and_used_everywhere()
 	{
 		Game.Start(".ALPAKA_LEVEL", 10);
 		Game.Tap("icon_status");
@@ -89,7 +89,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J15_BookLinksOpenTheInfoPageAndTheConsentFormInTheEEA()
+	public void Book_links_open_the_info_page_and_the_consent_form_in_the_EEA()
 	{
 		Game.Start();
 		Game.Tap("icon_status");
@@ -115,7 +115,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J16_AlbumListsItemsShowsAnUnlockedOneAndCloses()
+	public void Album_lists_items_shows_an_unlocked_one_and_closes()
 	{
 		GameMain main = Game.Start(With(ALL_ENDINGS, ".ALPAKA_LEVEL", 2, ".COIN_COUNT", 4, ".COIN_TOTAL_COUNT", 14));
 		Game.Tap("icon_album");
@@ -141,7 +141,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J17_CoinIsCountedAndUnlocksTheNextItem()
+	public void Coin_is_counted_and_unlocks_the_next_item()
 	{
 		Game.Start(With(ALL_ENDINGS, ".COIN_COUNT", 9, ".COIN_TOTAL_COUNT", 19, ".COIN_CHARGE_TIME", "1", ".COIN_CHARGE_LIMIT", "0"));
 		Game.Run(0.1f);
@@ -156,7 +156,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J18_VolumeIconTurnsSoundsOffAndOn()
+	public void Volume_icon_turns_sounds_off_and_on()
 	{
 		GameMain main = Game.Start(".ALPAKA_LEVEL", 1, ".FOOD_CHARGE_TIME_0", "1", ".FOOD_CHARGE_LIMIT_0", "0");
 		Game.Run(0.5f);
@@ -179,7 +179,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J19_ShareSavesAScreenshotAndOpensTheChooserInTheLanguage()
+	public void Share_saves_a_screenshot_and_opens_the_chooser_in_the_language()
 	{
 		Game.Start(".LANG", "_es");
 		Game.Tap("icon_tweet");
@@ -190,7 +190,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J20_ReviewPromptLinksClosesAndIsRefusedForGood()
+	public void Review_prompt_links_closes_and_is_refused_for_good()
 	{
 		CultureInfo culture = CultureInfo.CurrentUICulture;
 		CultureInfo.CurrentUICulture = new CultureInfo("es-ES");
@@ -220,7 +220,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J21_VideoRewardBringsEveryChargingFoodBack()
+	public void Video_reward_brings_every_charging_food_back()
 	{
 		Game.Start(".ALPAKA_LEVEL", 2);
 		Assert.True(Game.RunUntil(() => Scene.Find("icon_video") != null, 2));
@@ -239,7 +239,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J22_BackKeyQuitsTheGame()
+	public void Back_key_quits_the_game()
 	{
 		Game.Start();
 		Input.SetKeyUp(KeyCode.Escape);
@@ -249,7 +249,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J23_NarrowScreenIsFittedAndAlpacasAreDrawnByY()
+	public void Narrow_screen_is_fitted_and_alpacas_are_drawn_by_y()
 	{
 		GameMain main = Game.Start(".ALPAKA_LEVEL", 1, ".FOOD_CHARGE_TIME_0", "1", ".FOOD_CHARGE_LIMIT_0", "0", ".FOOD_CHARGE_TIME_7", "1", ".FOOD_CHARGE_LIMIT_7", "0");
 		Screen.width = 480;
