@@ -24,10 +24,22 @@ public class GameplayTests
 		return go == null ? null : go.GetComponent<Prompt>();
 	}
 
+	// taps a food once nothing walks in front of it where the tap lands (the front one takes the tap)
+	static void TapInFront(string name, int n, Alpaka food)
+	{
+		Assert.True(Game.RunUntil(() =>
+		{
+			Input.mousePosition = Camera.main.WorldToScreenPoint(food.transform.position);
+			GameObject obj = Utils.GetObject(Camera.main, 1);
+			return obj != null && obj.transform.parent == food.transform;
+		}, 60));
+		Game.Tap(name, n);
+	}
+
 	// taps a food (attack) and waits for it to go down and the alpaca to be done with the attack
 	static void Attack(string name, int n, Alpaka food)
 	{
-		Game.Tap(name, n);
+		TapInFront(name, n, food);
 		Assert.True(Game.RunUntil(() => food.state == Alpaka.STATE.DOWN && Game.Am.alpaka.state != Alpaka.STATE.ATTACK, 5));
 	}
 
@@ -35,7 +47,7 @@ public class GameplayTests
 	static void AttackAndEat(string name, int n, Alpaka food)
 	{
 		Attack(name, n, food);
-		Game.Tap(name, n);
+		TapInFront(name, n, food);
 		Assert.True(Game.RunUntil(() => food.state == Alpaka.STATE.NONE, 5));
 	}
 
@@ -232,7 +244,7 @@ public class GameplayTests
 	static void ChooseLast(string name, int n, Alpaka food, Prompt.eTYPE type, int level)
 	{
 		Attack(name, n, food);
-		Game.Tap(name, n);
+		TapInFront(name, n, food);
 		Assert.Equal(type, ShownPrompt().type);
 		Game.Tap("yes");
 		Assert.True(Game.RunUntil(() => Data.level == level, 15));
